@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class PowerUpInfoButton : MonoBehaviour
+{
+    public PowerUp powerUp;
+
+    void Start()
+    {
+    }
+}
