@@ -104,6 +104,7 @@ public class GameScene
 
         checker = new GameObject("GameChecker").AddComponent<GameChecker>();
         checker.walls = new[] { "wallBottom", "wallLeft", "wallRight" }.Select(n => new GameObject(n, typeof(BoxCollider2D)).transform).ToArray();
+        checker.walls[1].GetComponent<BoxCollider2D>().bounciness = checker.walls[2].GetComponent<BoxCollider2D>().bounciness = 1;
         // position, group (beam), enterStage, maxOpenBeams
         checker.beams = new[] { Beam(1, 2, 4, 1), Beam(2, 0, 1, 1), Beam(3, 0, 1, 1), Beam(4, 1, 1, 2), Beam(5, 1, 7, 2) };
 

@@ -20,6 +20,7 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public bool isTrigger;
+        public float bounciness;
         public Vector2 size = new Vector2(1, 1);
 
         internal bool Overlaps(BoxCollider2D other, out Vector2 push)
@@ -48,7 +49,8 @@ namespace UnityEngine
     {
         public static Vector2 gravity = new Vector2(0, -9.81f);
 
-        // Bodies fall and move; a box that meets an enabled solid box sends OnCollisionEnter2D to both and is pushed out, bouncing off.
+        // Bodies fall and move; a box that meets an enabled solid box sends OnCollisionEnter2D to both and is pushed out,
+        // bouncing off as much as the bouncier of the two allows.
         internal static void Simulate()
         {
             float dt = Time.deltaTime;
@@ -68,8 +70,9 @@ namespace UnityEngine
                     Send(body.gameObject, other.transform);
                     Send(other.gameObject, body.transform);
                     body.transform.position += (Vector3)push;
-                    if (push.x * body.velocity.x < 0) body.velocity.x = -body.velocity.x;
-                    if (push.y * body.velocity.y < 0) body.velocity.y = -body.velocity.y;
+                    float bounce = Math.Max(box.bounciness, other.bounciness);
+                    if (push.x * body.velocity.x < 0) body.velocity.x *= -bounce;
+                    if (push.y * body.velocity.y < 0) body.velocity.y *= -bounce;
                 }
             }
         }

@@ -11,9 +11,11 @@ public class Game
     readonly StringWriter output = new StringWriter();
     readonly CommandLine commands;
 
-    public Game(int seed = 1, bool freshPrefs = true)
+    // infoSeen: the new-ball and beam info cards were seen in an earlier session.
+    public Game(int seed = 1, bool freshPrefs = true, bool infoSeen = true)
     {
         if (freshPrefs) PlayerPrefs.path = Path.Combine(Path.GetTempPath(), "ballsgame-test-" + System.Guid.NewGuid() + ".txt");
+        if (freshPrefs && infoSeen) File.WriteAllText(PlayerPrefs.path, "BallsSeen\t6\nBeamBallsInfo\t2\n");
         scene = GameScene.Load(seed);
         commands = new CommandLine(scene, output);
     }
