@@ -67,6 +67,7 @@ public class GameScene
     {
         var camera = new GameObject("Main Camera", typeof(Camera));
         camera.tag = "MainCamera";
+        camera.GetComponent<Camera>().orthographicSize = 8;
         camera.transform.position = new Vector3(0, 0, -10);
 
         canvas = new GameObject("Canvas", typeof(RectTransform)).transform;
@@ -93,12 +94,12 @@ public class GameScene
         death.GetComponent<randomParticleRotation>().z = true;
         sender.BallPrefabs = new List<Transform>
         {
-            Ball("blue", death, false, 1, -1, 60),
-            Ball("green", death, true, 1, -1, 60),
-            Ball("red", death, false, -2, 1, 60),
-            Ball("orange", death, true, -2, 1, 60),
-            Ball("fast", death, false, 2, -2, 90),
-            Ball("joker", death, true, 2, 1, 60),
+            Ball("blue", death, false, 1, -1, 90),
+            Ball("green", death, true, 1, -1, 90),
+            Ball("red", death, false, -2, 1, 90),
+            Ball("orange", death, true, -2, 1, 90),
+            Ball("fast", death, false, 2, -2, 130),
+            Ball("joker", death, true, 2, 1, 90),
         };
         sender.BallPrefabs[5].GetComponent<BallHandler>().joker = true;
 
@@ -185,7 +186,7 @@ public class GameScene
     {
         var go = new GameObject("beam" + position, typeof(SpriteRenderer), typeof(BoxCollider2D), typeof(BeamHandlerNew), typeof(ScrollBeam));
         go.tag = "Beam";
-        go.transform.position = new Vector3(0, -3.5f, 0);
+        go.transform.position = new Vector3(0, -6, 0);
         go.transform.localScale = new Vector3(1, 0.3f, 1);
         var tap = new GameObject("tap", typeof(SpriteRenderer), typeof(BoxCollider2D), typeof(BoxCollider), typeof(BeamChildHandler));
         tap.transform.SetParent(go.transform, false);
@@ -208,7 +209,7 @@ public class GameScene
     static Transform Stone(string name)
     {
         var stone = new GameObject(name, typeof(ParticleSystem));
-        stone.transform.position = new Vector3(0, -7, 0);
+        stone.transform.position = new Vector3(0, -10, 0);
         return stone.transform;
     }
 
@@ -224,6 +225,7 @@ public class GameScene
         var gradient = Ui("hueGradient", panel, typeof(Image)).GetComponent<Image>();
         gradient.sprite = new Sprite { texture = hue };
         guiMaterial.color = new Color(1, 1, 1, 1);
+        backgroundMaterial.SetVector("WaveSpeed", new Vector4(3, 1, -3, -15));
 
         var settings = new GameObject("Settings", typeof(SetBackgroundColor), typeof(SetGUIColor), typeof(SetGUITransparency), typeof(SetTextColor), typeof(SetSound), typeof(SetStaticBackground));
         var background = settings.GetComponent<SetBackgroundColor>();

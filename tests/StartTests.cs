@@ -31,7 +31,7 @@ public class StartTests
 
         screen = game.Do("wait 4", "show");
         Assert.DoesNotContain("panelFirstStage", screen);
-        Assert.Contains("beam 2 (group 0): shut, stones teal at (-1.61, -3.50)", screen);
+        Assert.Contains("beam 2 (group 0): shut, stones teal at (-2.58, -6.00)", screen);
         Assert.Contains("beam 1 (group 2): down", screen);
         Assert.NotEmpty(SenderScript.dequedBalls);
     }
@@ -63,7 +63,7 @@ public class StartTests
             Engine.Step();
             foreach (Transform ball in falling.Where(b => !b.gameObject.activeSelf))
             {
-                BeamHandlerNew beam = game.scene.checker.beams.First(b => System.Math.Abs(b.transform.position.x - ball.position.x) < 0.6f);
+                BeamHandlerNew beam = game.scene.checker.beams.First(b => System.Math.Abs(b.transform.position.x - ball.position.x) < 0.9f);
                 bool shut = beam.gameObject.activeSelf && beam.spriteRenderer.enabled;
                 var values = ball.GetComponent<BallHandler>();
                 Assert.Equal(shut ? values.beamHitValue : values.surviveValue, game.player.GetScore() - score);
