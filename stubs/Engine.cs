@@ -35,12 +35,14 @@ namespace UnityEngine
             Application.targetFrameRate = -1;
             PlayerPrefs.Load();
             Firebase.Analytics.FirebaseAnalytics.events.Clear();
+            Social.reports.Clear();
+            Social.localUser.authenticated = false;
             // As a new play session reloads the scripts: their static collections start empty.
             foreach (Type type in AppDomain.CurrentDomain.GetAssemblies().Where(a => a.GetReferencedAssemblies().Any(n => n.Name == "Stubs")).SelectMany(a => a.GetTypes()).Where(t => t.IsSubclassOf(typeof(MonoBehaviour))))
                 foreach (var field in type.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
                 {
                     object value = field.GetValue(null);
-                    if (value is System.Collections.IList list) list.Clear();
+                    if (value is System.Collections.IList list && !list.IsFixedSize) list.Clear();
                     else if (value is System.Collections.IDictionary dictionary) dictionary.Clear();
                 }
         }

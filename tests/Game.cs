@@ -28,6 +28,9 @@ public class Game
         return output.ToString();
     }
 
+    // Stage 1 played with beams 2 and 4 open until it is completed.
+    public string CompleteStageOne() => Do("StartButton", "wait 2.5", "beam 2", "beam 4", "wait 70", "show");
+
     public PlayerHandler player => scene.player;
     public MainMenuHandler gui => scene.gui;
 }

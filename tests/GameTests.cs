@@ -6,9 +6,6 @@ public class GameTests
 {
     static string Stage(int n, string state) => "labelStage \"Stage " + n + " - " + state + "\"";
 
-    // Stage 1 played with beams 2 and 4 open until it is completed.
-    static string CompleteStageOne(Game game) => game.Do("StartButton", "wait 2.5", "beam 2", "beam 4", "wait 70", "show");
-
     [Fact]
     public void SpeedButtonChoosesTheStartSpeed()
     {
@@ -97,7 +94,7 @@ public class GameTests
     public void RetryRestartsTheRoundAndCountsDown()
     {
         var game = new Game();
-        CompleteStageOne(game);
+        game.CompleteStageOne();
         float total = game.player.GetTotalGameScore();
         game.Do("NextStageButton", "wait 4", "PauseButton");
         Assert.Contains("collectionRetryConfirmation", game.Do("RetryWithConfirmationPressed", "show"));
@@ -125,7 +122,7 @@ public class GameTests
     public void StageScoreAccuracyAndTotalAddUpOverStages()
     {
         var game = new Game();
-        string screen = CompleteStageOne(game);
+        string screen = game.CompleteStageOne();
         float accuracy = game.player.GetAccuracy(), score = game.player.GetScore();
         int stageScore = Mathf.RoundToInt(score * accuracy / 100);
         Assert.Contains(string.Format("labelAccuracy \"Accuracy : {0:N1} = {0:N1}\"", accuracy), screen);
