@@ -7,6 +7,7 @@ using System.Reflection;
 using MyJetWars.OnlineServices.HandlerComponents;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using UnityEngine.UI;
 
 public class GameScene
@@ -74,6 +75,14 @@ public class GameScene
         BuildGui();
 
         var services = new GameObject("Services", typeof(UserHandler), typeof(UserAchievementHandler), typeof(AdsHandler));
+        var ads = services.GetComponent<AdsHandler>();
+        ads.gameId = "example";
+        gui.buttonAccAds.onClick.AddListener(ads.ShowAccuracyAd);
+        gui.buttonRetryAds.onClick.AddListener(ads.ShowRetryAd);
+        gui.buttonRetryAdInfo.onClick.AddListener(gui.ButtonAddRetriesPressed);
+        gui.buttonRetryPurchaseInfo.onClick.AddListener(gui.ButtonDoubleRetriesPressed);
+        gui.buttonIncreaseAccuracy.onClick.AddListener(gui.ShowIncreaseAccuracy);
+        foreach (Button retry in new[] { gui.buttonRetry1, gui.buttonRetry2, gui.buttonRetry3 }) retry.onClick.AddListener(gui.RetryWithConfirmationPressed);
 
         var playerObject = new GameObject("Player", typeof(AudioSource), typeof(PlayerHandler), typeof(SenderScript));
         music = playerObject.GetComponent<AudioSource>();
@@ -86,6 +95,8 @@ public class GameScene
         player.scoreHandler.goalText = ui["labelGoal"].GetComponent<TextMeshProUGUI>();
         BuildPowerUps();
         player.powerHandler = powers;
+        Purchase(gui.buttonAccPurchase, "unlimited_accuracy", player.UnlimitedUnlockPurchased);
+        Purchase(gui.buttonRetryPurchase, "double_retries", player.RetryPurchased);
 
         var sender = playerObject.GetComponent<SenderScript>();
         sender.enabled = false;
@@ -165,6 +176,15 @@ public class GameScene
         power.buttonPowerInfo = info.transform;
         info.GetComponent<PowerUpInfoButton>().powerUp = power;
         powers.powerUpButtonPrefab = Engine.Prefab(button.transform);
+    }
+
+    // Wired as Unity's purchase buttons are: paid grants the product, unpaid shows the error panel.
+    static void Purchase(Button button, string productId, Action paid)
+    {
+        var iap = button.gameObject.AddComponent<IAPButton>();
+        iap.productId = productId;
+        iap.onPurchaseComplete.AddListener(product => paid());
+        iap.onPurchaseFailed.AddListener((product, reason) => ErrorHandler.instance.DisplayError("Purchase failed: " + reason));
     }
 
     static Transform Ball(string name, Transform death, bool bounce, int surviveValue, int beamHitValue, float speed)

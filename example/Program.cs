@@ -59,6 +59,12 @@ public class CommandLine
                 Engine.PressKey(KeyCode.Escape);
                 break;
             default:
+                if (typeof(MainMenuHandler).GetField(words[0])?.GetValue(scene.gui) is Button button)
+                {
+                    if (button.gameObject.activeInHierarchy && button.interactable) button.onClick.Invoke();
+                    else output.WriteLine(words[0] + " can't be pressed now");
+                    break;
+                }
                 MethodInfo method = typeof(MainMenuHandler).GetMethod(words[0]);
                 if (method == null || method.GetParameters().Length != words.Length - 1)
                 {

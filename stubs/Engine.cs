@@ -37,6 +37,7 @@ namespace UnityEngine
             Firebase.Analytics.FirebaseAnalytics.events.Clear();
             Social.reports.Clear();
             Social.localUser.authenticated = false;
+            UnityEngine.Advertisements.Advertisement.isInitialized = false;
             // As a new play session reloads the scripts: their static collections start empty.
             foreach (Type type in AppDomain.CurrentDomain.GetAssemblies().Where(a => a.GetReferencedAssemblies().Any(n => n.Name == "Stubs")).SelectMany(a => a.GetTypes()).Where(t => t.IsSubclassOf(typeof(MonoBehaviour))))
                 foreach (var field in type.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))

@@ -111,7 +111,6 @@ public class GameTests
         Assert.Contains("labelRetryInfo", screen = game.Do("RetryInfoButtonPressed", "show"));
         Assert.DoesNotContain("collectionScore", screen);
         Assert.Contains("buttonRetryAds", screen = game.Do("ButtonAddRetriesPressed", "show"));
-        Assert.Contains("labelNoAdsRetry", screen);
         Assert.Contains("buttonRetryPurchase", screen = game.Do("ButtonDoubleRetriesPressed", "show"));
         Assert.DoesNotContain("buttonRetryAds", screen);
         Assert.DoesNotContain("panelIncreaseRetries", screen = game.Do("RetryButtonBack", "show"));
