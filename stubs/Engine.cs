@@ -16,7 +16,6 @@ namespace UnityEngine
         static readonly Queue<Vector2> touches = new Queue<Vector2>();
         static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
         public static bool quit;
-        public static List<Exception> errors = new List<Exception>();
 
         // A new play session: an empty scene, time at zero, PlayerPrefs read back from their file.
         public static void NewScene()
@@ -25,7 +24,6 @@ namespace UnityEngine
             destroyQueue.Clear();
             touches.Clear();
             keys.Clear();
-            errors.Clear();
             loading = true;
             quit = false;
             frame = 0;
@@ -142,7 +140,6 @@ namespace UnityEngine
                     go.transform.SetParent(null, false);
                     foreach (Transform t in Tree(go.transform)) objects.Remove(t.gameObject);
                 }
-                else if (o is Component c) c.gameObject.components.Remove(c);
             }
             destroyQueue.Clear();
         }
@@ -153,11 +150,7 @@ namespace UnityEngine
             for (int i = (int)Math.Round(seconds * fps); i > 0 && !quit; i--) Step();
         }
 
-        internal static void LogException(Exception e)
-        {
-            errors.Add(e);
-            Console.Error.WriteLine(e);
-        }
+        internal static void LogException(Exception e) => Console.Error.WriteLine(e);
     }
 
     public static class Time

@@ -10,10 +10,9 @@ namespace UnityEngine
     {
         public Vector2 velocity;
         public float gravityScale = 1;
-        public float mass = 1;
 
-        // A force over one fixed step.
-        public void AddForce(Vector2 force) { velocity += force * (Time.fixedDeltaTime / mass); }
+        // A force over one fixed step, on a mass of 1.
+        public void AddForce(Vector2 force) { velocity += force * Time.fixedDeltaTime; }
     }
 
     public class BoxCollider2D : Component

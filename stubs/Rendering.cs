@@ -52,11 +52,10 @@ namespace UnityEngine
     {
         MinMaxGradient color;
         public bool isPlaying;
-        public int particleCount;
         public MainModule main => new MainModule(this);
 
-        public void Clear() { particleCount = 0; }
-        public void Simulate(float t) { particleCount = (int)(t * 10); }
+        public void Clear() { }
+        public void Simulate(float t) { }
         public void Play() { isPlaying = true; }
 
         public struct MainModule
@@ -80,10 +79,9 @@ namespace UnityEngine
     public class AudioSource : Component
     {
         public bool isPlaying;
-        public AudioClip lastOneShot;
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { lastOneShot = clip; }
+        public void PlayOneShot(AudioClip clip, float volumeScale) { }
     }
 
     public class Mesh : Object

@@ -14,7 +14,6 @@ namespace UnityEngine
         [NonSerialized] internal List<Transform> children = new List<Transform>();
 
         public Transform parent { get => _parent; set => SetParent(value); }
-        public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public IEnumerator<Transform> GetEnumerator() => children.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
