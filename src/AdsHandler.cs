@@ -59,6 +59,7 @@ public class AdsHandler : MonoBehaviour
 
         if (gui.panelCompletedStage.gameObject.activeSelf)
         {
+            PlayerHandler.instance.SetTotalGameScore(0);
             GameChecker.instance.StageCompleted();
         }
         else

@@ -15,7 +15,9 @@ public class PurchaseTests
         Assert.Contains(string.Format("labelAccuracy \"Accuracy : {0:N1} + 10.0 = {1:N1}\"", accuracy, bonused), screen);
         Assert.DoesNotContain("buttonIncreaseAccuracy", screen);
         Assert.DoesNotContain("panelIncreaseAccuracy", screen);
-        Assert.Equal(Mathf.RoundToInt(game.player.GetScore() * bonused / 100), game.player.GetTotalGameScore());
+        int total = Mathf.RoundToInt(game.player.GetScore() * bonused / 100);
+        Assert.Equal(total, game.player.GetTotalGameScore());
+        Assert.Contains(string.Format("labelTotalScore \"Total Score : {0} + 0 = {0}\"", total), screen);
 
         Assert.Contains(" + 10.0 = ", game.Do("NextStageButton", "wait 4", "PauseButton", "show"));
         Assert.DoesNotContain(" + 10.0 = ", game.Do("ContinueButton", "NextStageButton", "wait 4", "PauseButton", "show"));
