@@ -1,3 +1,4 @@
+using System.Collections;
 using Firebase;
 using UnityEngine;
 
@@ -5,9 +6,14 @@ public class UserHandler : MonoBehaviour
 {
     public static bool firebaseIsAvailible = false;
 
-    void Start()
+    IEnumerator Start()
     {
-        firebaseIsAvailible = FirebaseApp.CheckAndFixDependenciesAsync().Result == DependencyStatus.Available;
+        var dependencyCheck = FirebaseApp.CheckAndFixDependenciesAsync();
+
+        while (!dependencyCheck.IsCompleted)
+            yield return null;
+
+        firebaseIsAvailible = dependencyCheck.Result == DependencyStatus.Available;
 
         Social.localUser.Authenticate(success =>
         {
