@@ -174,7 +174,7 @@ public class GameChecker : MonoBehaviour
         //Changing "time" for each beam individually
         foreach (BeamHandlerNew b in beams)
         {
-            b.GetComponent<BeamHandlerNew>().setPosition(currentStage);
+            b.setPosition(currentStage);
         }
         StartCoroutine(WaitForBeams());
 

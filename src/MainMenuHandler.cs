@@ -203,7 +203,7 @@ public class MainMenuHandler : MonoBehaviour
 
 		if (state == 0 || state == 1)
         {
-			int levelBonusScore = Mathf.RoundToInt((float)(PlayerHandler.instance.GetScore()) * accuracyMultiplier / 100f);
+			int levelBonusScore = Mathf.RoundToInt(PlayerHandler.instance.GetScore() * accuracyMultiplier / 100f);
 			float totalScore = PlayerHandler.instance.GetTotalGameScore();
 
 			labelTotalScore.text = string.Format("Total Score : {0:N0} + {1:N0} = {2:N0}", levelBonusScore, totalScore, levelBonusScore + totalScore);

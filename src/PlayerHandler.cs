@@ -98,7 +98,7 @@ public class PlayerHandler : MonoBehaviour
         }
         score += x;
 
-        scoreHandler.GetComponent<GainedScoreHandler>().DisplayScoreGained(score, (x < 0) ? false : true);
+        scoreHandler.DisplayScoreGained(score, x >= 0);
 
         if (score <= 0)
         {

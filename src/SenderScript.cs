@@ -132,14 +132,11 @@ public class SenderScript : MonoBehaviour
 
     float GetStraightPosition(float size)
     {
-        float pos = 0;
         float posSize = spacing - GameChecker.instance.screenWidth / GameChecker.lengthDivisible;
-        int randomPos = Mathf.RoundToInt(Random.Range(0, 5));
+        int randomPos = Random.Range(0, 5);
 
         float spawnBPos = Random.Range(randomPos * spacing + posSize / 2 + size, (randomPos + 1) * spacing - posSize / 2 - size);
-        pos = spawnBPos - GameChecker.instance.screenWidth / 2;
-
-        return pos;
+        return spawnBPos - GameChecker.instance.screenWidth / 2;
     }
 
     float GetBouncePosition(float size)
@@ -154,7 +151,7 @@ public class SenderScript : MonoBehaviour
             {
                 for (int i = 0; i < 2; i++)
                 {
-                    bool left = (i == 0) ? false : true;
+                    bool left = i != 0;
 
                     bool found = false;
 

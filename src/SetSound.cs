@@ -7,7 +7,7 @@ public class SetSound : MonoBehaviour
 
     void Start()
     {
-        toggle.isOn = PlayerPrefs.GetInt("ToggleSound", -1) > 0 ? true : false;
+        toggle.isOn = PlayerPrefs.GetInt("ToggleSound", -1) > 0;
     }
 
     public void OnValueChanged()

@@ -8,7 +8,7 @@ public class SetStaticBackground : MonoBehaviour
 
     void Start()
     {
-        toggle.isOn = PlayerPrefs.GetInt("ToggleStatic", -1) > 0 ? true : false;
+        toggle.isOn = PlayerPrefs.GetInt("ToggleStatic", -1) > 0;
     }
 
     public void OnValueChanged()
