@@ -107,7 +107,7 @@ public class GameChecker : MonoBehaviour
 
 
 
-    #region Nulling
+    #region Stages
     //Start a stage when beams are ready
     public void StartStage(int stageNumber, float multiplier)
     {
